@@ -208,6 +208,7 @@ public partial class ForgotPasswordA : BasePage
                     errorMessage = "This client is not mapped to ECipher Numeric Grid.";
                 }              
             }
+            lblErrMsg.Text = errorMessage;
 
             if (errorMessage == string.Empty)
             {
