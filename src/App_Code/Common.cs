@@ -111,7 +111,7 @@ namespace FT
         public UserInfo(string strClientID, string strMemberID, string strSingleInterfaceStatus, object objSession)
         {
             OCProfileDBConString = ConfigurationManager.ConnectionStrings["OCProfile"].ConnectionString;
-            WEBADMINConString = ConfigurationManager.ConnectionStrings["WebAdmin"].ConnectionString;
+            WEBADMINConString = GenericConfigManager.WEBADMIN_CONN_STRING;
         }
     }
 }

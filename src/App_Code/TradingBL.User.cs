@@ -88,7 +88,7 @@ namespace FT.TradingBL
                 return string.Empty;
             }
 
-            string strPassword = NewPassword();
+            string strPassword = Utility.RandomCode("ABCDEFGHJKLMNPQRSTUVWXYZabcdefghjkmnpqrstuvwxyz23456789", 10);
             db.ExecuteScalar("stp_UpdatePassword", strClientID, strGroup, HashPassword(strPassword), strIP, strMAC);
 
             // Mono's SmtpClient does not take the delivery method from web.config: it is set here from the section.
@@ -130,17 +130,6 @@ namespace FT.TradingBL
             {
                 return string.Concat(sha.ComputeHash(Encoding.UTF8.GetBytes(strPassword)).Select(b => b.ToString("x2")));
             }
-        }
-
-        private static string NewPassword()
-        {
-            const string strChars = "ABCDEFGHJKLMNPQRSTUVWXYZabcdefghjkmnpqrstuvwxyz23456789";
-            byte[] buffer = new byte[10];
-            using (RandomNumberGenerator random = RandomNumberGenerator.Create())
-            {
-                random.GetBytes(buffer);
-            }
-            return new string(buffer.Select(b => strChars[b % strChars.Length]).ToArray());
         }
 
         private static Database GetDatabase(string strConString)

@@ -28,14 +28,22 @@ public static class Utility
     /// </summary>
     public static string ReGenerateCipherCode(string strClientID, string strGroupID, string strStatus)
     {
-        byte[] buffer = new byte[50];
+        string strGrid = RandomCode("0123456789", 50);
+        Database db = DatabaseFactory.CreateDatabase(GenericConfigManager.WEBADMIN_CONN_STRING, true);
+        int nRows = Convert.ToInt32(db.ExecuteScalar("stp_SaveCipherGrid", strClientID, strGroupID, strGrid, strStatus));
+        return nRows > 0 ? "1|" + MsgManager.GetMsgCodeValue("FP7") : "0|";
+    }
+
+    /// <summary>
+    /// nLength characters drawn from strChars with a cryptographic random number generator.
+    /// </summary>
+    public static string RandomCode(string strChars, int nLength)
+    {
+        byte[] buffer = new byte[nLength];
         using (RandomNumberGenerator random = RandomNumberGenerator.Create())
         {
             random.GetBytes(buffer);
         }
-        string strGrid = string.Concat(buffer.Select(b => (b % 10).ToString()));
-        Database db = DatabaseFactory.CreateDatabase(GenericConfigManager.WEBADMIN_CONN_STRING, true);
-        int nRows = Convert.ToInt32(db.ExecuteScalar("stp_SaveCipherGrid", strClientID, strGroupID, strGrid, strStatus));
-        return nRows > 0 ? "1|" + MsgManager.GetMsgCodeValue("FP7") : "0|";
+        return new string(buffer.Select(b => strChars[b % strChars.Length]).ToArray());
     }
 }
