@@ -111,7 +111,8 @@ public class PageTests
         Browser.AddUser("TCAP", 1);
         Browser browser = new Browser();
         browser.Open();
-        Assert.Contains("Please enter the correct code", browser.Submit("TCAP", "FP", "txtCode=WRONG1"));
+        Assert.Contains("Please enter the correct code", browser.Submit("TCAP", "R2FA", "txtCode=WRONG1"));
+        Assert.Contains("Please enter the correct code", browser.Submit("TNOBODY", "FP", "txtCode=WRONG1"));
         Assert.DoesNotContain("Please enter the correct code", browser.Post("__EVENTTARGET=rdoMode$1", "rdoMode=UA"));
     }
 

@@ -185,7 +185,7 @@ public partial class ForgotPasswordA : BasePage
 
             } 
             
-            if(nfgMode==99 && ConfigManager.CONST_SECONDLEVEL_AUTH_STATUS == "ON")
+            if(nfgMode==99 && ConfigManager.CONST_SECONDLEVEL_AUTH_STATUS == "ON" && IsFieldValid())
             {
                 DataTable dtUsers = FT.TradingBL.User.GetUserDetails(strClientID, strMemberID, "N", ui.WEBADMINConString);
                 if (dtUsers != null)
@@ -221,7 +221,7 @@ public partial class ForgotPasswordA : BasePage
                         {
                             if (strSecretQueStatus == "OFF" || rfvSecretAns.IsValid)
                             {
-                                if (csvForgotPwd.IsValid)
+                                if (csvForgotPwd.IsValid && IsFieldValid())
                                 {
 
                                     GenericResponse objRes = FT.TradingBL.User.ValidateData(strClientID, strMemberID, txtMobileNo.Value, ui.WEBADMINConString);
