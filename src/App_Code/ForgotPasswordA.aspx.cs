@@ -193,7 +193,7 @@ public partial class ForgotPasswordA : BasePage
                     if (dtUsers.Rows.Count > 0)
                     {
                         string vendorId=dtUsers.Rows[0]["nVendorId"].ToString();
-                        if (vendorId != (4).ToString())
+                        if (vendorId != "4")
                         {
                             errorMessage = "This client is not mapped to ECipher Numeric Grid.";
                         }
@@ -604,12 +604,12 @@ public partial class ForgotPasswordA : BasePage
             strGroupid = GetGroupId(txtClientID.Value.ToUpper(), GenericConfigManager.WEBADMIN_CONN_STRING);
         }
 
-        string strReset2FAcipher = Utility.ReGenerateCipherCode(txtClientID.Value.ToUpper(), strGroupid.ToUpper(), (1).ToString());
+        string strReset2FAcipher = Utility.ReGenerateCipherCode(txtClientID.Value.ToUpper(), strGroupid.ToUpper(), "1");
         string strResetResp = string.Empty;
 
 
         string[] spStrings;
-        spStrings = strReset2FAcipher.Split(Convert.ToChar("|"));
+        spStrings = strReset2FAcipher.Split('|');
 
         if (spStrings[0] == "0")
         {
@@ -632,9 +632,9 @@ public partial class ForgotPasswordA : BasePage
         FT.UserBL.User objUser = new FT.UserBL.User(txtClientID.Value.ToUpper(), txtMemberID.Value.ToUpper());
 
         //PTN-- if authstatus is 5
-        if (objUser.VendorId == Convert.ToInt32((3).ToString()) || objUser.VendorId == Convert.ToInt32((4).ToString()))
+        if (objUser.VendorId == 3 || objUser.VendorId == 4)
         {
-            UpdatePTNTokenState((short)(1), objUser.VendorId.ToString(), objUser.AuthStatus.ToString(), objUser.TokenId);
+            UpdatePTNTokenState(1, objUser.VendorId.ToString(), objUser.AuthStatus.ToString(), objUser.TokenId);
         }
         else
         {
