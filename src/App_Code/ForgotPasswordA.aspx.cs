@@ -130,8 +130,7 @@ public partial class ForgotPasswordA : BasePage
     {
         try
         {
-            string strCaptchaText = GenerateRandomCode();
-            SessionManager.AddSession("CaptchaImageText", strCaptchaText);
+            SessionManager.AddSession("CaptchaImageText", GenerateRandomCode());
         }
         catch (Exception ex)
         {
@@ -333,7 +332,7 @@ public partial class ForgotPasswordA : BasePage
     }
 
     /// <summary>
-    /// This Function is used to Clear the Data1 from the Textbox
+    /// This Function is used to Clear the Data from the Textbox
     /// </summary>
     protected void btnClear_Click(object sender, EventArgs e)
     {
@@ -401,8 +400,7 @@ public partial class ForgotPasswordA : BasePage
 
                             lblErrMsg.Text = MsgManager.GetMsgCodeValue("11005");
                             txtCode.Text = "";
-                            string strCaptchaTextNew = GenerateRandomCode();                            
-                                                       SessionManager.AddSession("CaptchaImageText", strCaptchaTextNew);
+                            SessionManager.AddSession("CaptchaImageText", GenerateRandomCode());
                             return false;
                         }
                         else
@@ -608,8 +606,7 @@ public partial class ForgotPasswordA : BasePage
         string strResetResp = string.Empty;
 
 
-        string[] spStrings;
-        spStrings = strReset2FAcipher.Split('|');
+        string[] spStrings = strReset2FAcipher.Split('|');
 
         if (spStrings[0] == "0")
         {
